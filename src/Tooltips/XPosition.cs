@@ -1,0 +1,11 @@
+namespace Enable.Design.Tooltips
+{
+    /// <summary>
+    /// Horizontal side for tooltip placement; the default value is Left.
+    /// </summary>
+    public enum XPosition
+    {
+        Left,
+        Right
+    }
+}
