@@ -190,10 +190,10 @@ public class Listing<TGridItem> : ComponentBase
                     // headers.
                     if (index == 0 || group != GroupBy(_gridItemsProvider.Page[index - 1]))
                     {
-                        builder.OpenComponent<GroupHeader<TGridItem>>(53);
+                        builder.OpenComponent<ListingGroupHeader<TGridItem>>(53);
                         builder.AddComponentParameter(54, "Group", group);
-                        builder.AddComponentParameter(55, "Count", GetGroupCount(group));
-                        builder.AddComponentParameter(56, "Item", row);
+                        builder.AddComponentParameter(55, "GroupCount", GetGroupCount(group));
+                        builder.AddComponentParameter(56, "FirstRow", row);
                         builder.AddComponentParameter(57, "Open", GroupOpen(group));
                         builder.AddComponentParameter(58, "OpenChanged", EventCallback.Factory.Create<bool>(this, open => SetGroupOpen(group, open)));
                         // Keys rely on GetHashCode, so two distinct groups or rows with equal hash
@@ -204,10 +204,10 @@ public class Listing<TGridItem> : ComponentBase
                 }
 
                 builder.OpenComponent<ListingRow<TGridItem>>(60);
-                builder.AddComponentParameter(61, "Clickable", OnRowClick.HasDelegate);
+                builder.AddComponentParameter(61, "RowHasClick", OnRowClick.HasDelegate);
                 builder.AddComponentParameter(62, "Item", row);
                 builder.AddComponentParameter(63, "Selected", SelectedItems.Contains(row));
-                builder.AddComponentParameter(64, "Hidden", IsRowHidden(row));
+                builder.AddComponentParameter(64, "HideRow", IsRowHidden(row));
                 // RowIndex is one-based and counts across pages, for example page 3 with page size
                 // 10 gives 21 to 30.
                 builder.AddComponentParameter(65, "RowIndex", CalculateRowIndex(index + 1));

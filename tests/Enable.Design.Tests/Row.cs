@@ -1,0 +1,7 @@
+namespace Enable.Design.Tests;
+
+public record Row(int Id, string Name, string Team)
+{
+    public static List<Row> Many(int count) =>
+        Enumerable.Range(1, count).Select(i => new Row(i, $"Name {i:00}", i % 2 == 0 ? "B" : "A")).ToList();
+}
