@@ -39,11 +39,12 @@ public partial class FileUpload : ComponentBase, IAsyncDisposable
     }
     
     /// <summary>
-    /// Called from the script with the uploaded files; FileUploaded is never raised from here.
+    /// Called from the script with the uploaded files, which are passed on through FileUploaded.
     /// </summary>
     [JSInvokable]
-    public void OnFileUploaded(object files)
+    public async Task OnFileUploaded(object files)
     {
+        await FileUploaded.InvokeAsync(files);
     }
 
     protected override void OnInitialized()

@@ -97,12 +97,14 @@ namespace Enable.Design.Modal
         }
 
         /// <summary>
-        /// Called by name from the JS module when the modal closes.
+        /// Called by name from the JS module when the modal closes; a parent bound to Open hears
+        /// it closed too.
         /// </summary>
         [JSInvokable]
         public async Task OnModalClosed()
         {
             await ModalClosed.InvokeAsync();
+            await OpenChanged.InvokeAsync(false);
         }
 
         private async Task<IJSObjectReference> GetModule()

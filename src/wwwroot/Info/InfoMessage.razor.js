@@ -1,0 +1,3 @@
+export function initInfoMessage(message, dotNet) {
+    message?.addEventListener('action-clicked', () => dotNet.invokeMethodAsync('OnActionClicked'));
+}

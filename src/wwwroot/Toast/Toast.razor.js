@@ -1,0 +1,3 @@
+export function initToastComponent(toast, dotNet) {
+    toast?.addEventListener('dismiss-clicked', () => dotNet.invokeMethodAsync('OnDismissButtonClicked'));
+}
