@@ -1,4 +1,4 @@
-namespace Enable.Design.Tests;
+namespace Tests;
 
 /// <summary>
 /// Answers every module import and call loosely, and records them for the tests to read.
