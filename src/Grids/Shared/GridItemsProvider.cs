@@ -66,6 +66,7 @@ public class GridItemsProvider<TGridItem>
             return _items;
         }
 
+        // Without groups, OrderBy(_ => 0) keeps the items' own order for ThenBy to sort.
         var ordered = _groupBy != null ? _items.OrderBy(_groupBy) : _items.OrderBy(_ => 0);
         if (_orderKey == null)
         {
