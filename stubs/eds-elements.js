@@ -82,7 +82,6 @@
         }
         update() {
             this.panel.hidden = !this.opened;
-            this.panel.dataset.fullScreen = isOn(this, 'full-screen');
             this.controls.hidden = !isOn(this, 'use-control-region');
         }
         open() { this.opened = true; this.update(); }
@@ -315,7 +314,6 @@
         update() {
             const user = this.user ?? {};
             this.button.textContent = `${user.name ?? ''} (${user.tenantContext?.name ?? ''})`;
-            this.panel.dataset.dropDirection = this.text('drop-direction');
             this.search.placeholder = this.text('search-placeholder-text');
             const term = this.search.value.toLowerCase();
             const tenants = (this.tenants ?? []).filter(tenant => tenant.name.toLowerCase().includes(term));
@@ -349,7 +347,6 @@
             this.backdrop.hidden = !open;
             this.controls.hidden = !isOn(this, 'usecontrolregion');
             this.controls.style.cssText = this.text('controlregionstyle');
-            this.body.dataset.size = this.text('size');
             if (open !== !!this.opened) fire(this, open ? 'modal-opened' : 'modal-closed');
             this.opened = open;
         }
@@ -362,8 +359,6 @@
             this.style.display = this.text('display');
             this.shadowRoot.replaceChildren(make('strong', { textContent: this.text('headline') }), ' ',
                 make('span', { textContent: this.text('message') }), ' ', dismiss);
-            this.dataset.status = this.text('status');
-            this.dataset.timer = this.text('displaytimer');
         }
     }, ['status', 'display', 'message', 'displaytimer', 'headline']);
 
