@@ -6,9 +6,11 @@
     const isOn = (element, name) => element.hasAttribute(name) && element.getAttribute(name) !== 'false';
     const fire = (element, name, detail) => element.dispatchEvent(new CustomEvent(name, { detail, bubbles: true }));
     // The design system's classes on markup that Blazor renders outside any shadow root: a filter's
-    // selected options, and the backdrop and body of the dialogs that are plain divs.
+    // selected options, a closed group's rows, and the backdrop and body of the dialogs that are
+    // plain divs. A backdrop lies above the page's positioned content, such as the navigation.
     document.head.append(Object.assign(document.createElement('style'), {
-        textContent: 'eds-filter li.selected { font-weight: bold } .eds-modal { position: fixed; inset: 0; background: #0006 } ' +
+        textContent: 'eds-filter li.selected { font-weight: bold } .hidden { display: none } ' +
+            '.eds-modal { position: fixed; inset: 0; z-index: 1000; background: #0006 } ' +
             '.eds-modal-body { background: white; margin: 10vh auto; max-width: 40rem }',
     }));
     const make = (tag, properties = {}, ...children) => {
@@ -336,7 +338,7 @@
             this.controls = make('div', {}, make('slot', { name: 'control-region' }));
             this.body = make('div', { role: 'dialog', style: 'background: white; margin: 10vh auto; max-width: 40rem' },
                 close, make('slot', { name: 'body' }), this.controls);
-            this.backdrop = make('div', { style: 'position: fixed; inset: 0; background: #0006' }, this.body);
+            this.backdrop = make('div', { style: 'position: fixed; inset: 0; z-index: 1000; background: #0006' }, this.body);
             this.backdrop.addEventListener('click', event => {
                 if (event.target === this.backdrop && !isOn(this, 'disableclickoutside')) this.removeAttribute('open');
             });
