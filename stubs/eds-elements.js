@@ -5,13 +5,15 @@
 (() => {
     const isOn = (element, name) => element.hasAttribute(name) && element.getAttribute(name) !== 'false';
     const fire = (element, name, detail) => element.dispatchEvent(new CustomEvent(name, { detail, bubbles: true }));
+    // The design system's dialog backdrop and body, for the dialogs that are plain divs and inside
+    // the eds-modal element alike. A backdrop lies above the page's positioned content, such as the
+    // navigation.
+    const dialogRules = '.eds-modal { position: fixed; inset: 0; z-index: 1000; background: #0006 } ' +
+        '.eds-modal-body { background: white; margin: 10vh auto; max-width: 40rem }';
     // The design system's classes on markup that Blazor renders outside any shadow root: a filter's
-    // selected options, a closed group's rows, and the backdrop and body of the dialogs that are
-    // plain divs. A backdrop lies above the page's positioned content, such as the navigation.
+    // selected options, a closed group's rows, and the dialogs.
     document.head.append(Object.assign(document.createElement('style'), {
-        textContent: 'eds-filter li.selected { font-weight: bold } .hidden { display: none } ' +
-            '.eds-modal { position: fixed; inset: 0; z-index: 1000; background: #0006 } ' +
-            '.eds-modal-body { background: white; margin: 10vh auto; max-width: 40rem }',
+        textContent: 'eds-filter li.selected { font-weight: bold } .hidden { display: none } ' + dialogRules,
     }));
     const make = (tag, properties = {}, ...children) => {
         const element = Object.assign(document.createElement(tag), properties);
@@ -336,13 +338,13 @@
             const close = make('button', { type: 'button', textContent: 'Close', ariaLabel: 'Close' });
             close.addEventListener('click', () => this.removeAttribute('open'));
             this.controls = make('div', {}, make('slot', { name: 'control-region' }));
-            this.body = make('div', { role: 'dialog', style: 'background: white; margin: 10vh auto; max-width: 40rem' },
+            this.body = make('div', { role: 'dialog', className: 'eds-modal-body' },
                 close, make('slot', { name: 'body' }), this.controls);
-            this.backdrop = make('div', { style: 'position: fixed; inset: 0; z-index: 1000; background: #0006' }, this.body);
+            this.backdrop = make('div', { className: 'eds-modal' }, this.body);
             this.backdrop.addEventListener('click', event => {
                 if (event.target === this.backdrop && !isOn(this, 'disableclickoutside')) this.removeAttribute('open');
             });
-            root.append(this.backdrop);
+            root.append(make('style', { textContent: dialogRules }), this.backdrop);
         }
         update() {
             const open = this.hasAttribute('open');
