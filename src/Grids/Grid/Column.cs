@@ -203,7 +203,7 @@ public class Column<TGridItem> : ComponentBase
 
                     if (ParentGrid!.OnRowClick.HasDelegate)
                     {
-                        __builder.AddAttribute(2, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () =>
+                        __builder.AddAttribute(2, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, async () =>
                         {
                             // Clicking a cell toggles the row in SelectedItems, then tells the
                             // grid's listeners, then raises the row click.
@@ -214,21 +214,21 @@ public class Column<TGridItem> : ComponentBase
                                 } else {
                                     ParentGrid.SelectedItems.Add(rowData);
                                 }
-                                ParentGrid.SelectedItemsChanged.InvokeAsync(ParentGrid.SelectedItems);
+                                await ParentGrid.SelectedItemsChanged.InvokeAsync(ParentGrid.SelectedItems);
                             }
-                            return ParentGrid.OnRowClick.InvokeAsync(rowData);
+                            await ParentGrid.OnRowClick.InvokeAsync(rowData);
                         }));
                     } 
                     else if (ParentGrid!.SelectableRows) {
-                        __builder.AddAttribute(2, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () =>
+                        __builder.AddAttribute(2, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, async () =>
                         {
                             if(ParentGrid.SelectedItems.Contains(rowData)) {
                                 ParentGrid.SelectedItems.Remove(rowData);
                             } else {
                                 ParentGrid.SelectedItems.Add(rowData);
                             }
-                            ParentGrid.SelectedItemsChanged.InvokeAsync(ParentGrid.SelectedItems);
-                            return ParentGrid.OnRowClick.InvokeAsync(rowData);
+                            await ParentGrid.SelectedItemsChanged.InvokeAsync(ParentGrid.SelectedItems);
+                            await ParentGrid.OnRowClick.InvokeAsync(rowData);
                         }));
                     }
 

@@ -169,9 +169,9 @@ public class Grid<TGridItem> : ComponentBase
         builder.OpenElement(19, "div");
         builder.OpenElement(20, "table");
         builder.AddAttribute(21, "class", TableClass);
-        // Counts the header row plus one page of rows, for example a page size of 10 gives 11; it
-        // is 0 before the items provider exists.
-        builder.AddAttribute(22, "aria-rowcount", _gridItemsProvider?.PageSize + 1 ?? 0);
+        // Counts the header row plus every item, as the row indexes count across pages; it is 0
+        // before the items provider exists.
+        builder.AddAttribute(22, "aria-rowcount", _gridItemsProvider?.TotalItems + 1 ?? 0);
         builder.OpenElement(23, "thead");
         builder.OpenElement(24, "tr");
 
@@ -182,9 +182,9 @@ public class Grid<TGridItem> : ComponentBase
             builder.OpenElement(27, "input");
             builder.AddAttribute(28, "type", "checkbox");
             builder.AddAttribute(29, "aria-label", ClaimsManagement.Languages.Design.Grid.SelectAll);
-            // Checked only when every item on the current page is selected; an empty page counts
-            // as all selected, so the box shows checked.
-            builder.AddAttribute(30, "checked", _gridItemsProvider?.Page.All(x => SelectedItems.Contains(x)));
+            // Checked only when every item is selected, as the toggle below counts them; no items
+            // count as all selected, so the box shows checked.
+            builder.AddAttribute(30, "checked", Items.All(x => SelectedItems.Contains(x)));
             builder.AddAttribute(31, "onchange", EventCallback.Factory.Create<ChangeEventArgs>(this, HandleToggledAllRows));
             builder.CloseElement(); // close input
             builder.CloseElement(); // close td
@@ -230,9 +230,9 @@ public class Grid<TGridItem> : ComponentBase
                         builder.AddComponentParameter(41, "FirstRow", item);
                         builder.AddComponentParameter(42, "Open", GroupOpen(group));
                         builder.AddComponentParameter(43, "OpenChanged", EventCallback.Factory.Create<bool>(this, open => SetGroupOpen(group, open)));
-                        // Keyed by the group's hash so a header keeps its component state,
-                        // including its own open flag, across re-renders and paging.
-                        builder.SetKey(group.GetHashCode());
+                        // Keyed by the group so a header keeps its component state, including
+                        // its own open flag, across re-renders and paging; a null group sets no key.
+                        builder.SetKey(group);
                         builder.CloseComponent(); // close GroupHeader
                     }
                 }
@@ -246,9 +246,9 @@ public class Grid<TGridItem> : ComponentBase
                 builder.AddComponentParameter(49, "HideRow", IsRowHidden(item));
                 // The row index is one-based and counts across pages for aria-rowindex.
                 builder.AddComponentParameter(50, "RowIndex", CalculateRowIndex(index + 1));
-                // Keys use the item's hash code, so two items with equal hash codes on one page
-                // produce duplicate keys, which the renderer rejects.
-                builder.SetKey(item.GetHashCode());
+                // Keyed by the item and how often it came earlier on this page, so an item listed
+                // twice still gets two keys.
+                builder.SetKey((item, _gridItemsProvider.Page.Take(index).Count(x => Equals(x, item))));
                 builder.CloseComponent(); // close GridRow
             }
         }
@@ -462,7 +462,7 @@ public class GridRow<TGridItem> : ComponentBase
         [Parameter] public bool HideRow { get; set; }
         [Parameter] public bool Selected { get; set; }
 
-        private void HandleRowToggled(ChangeEventArgs args)
+        private async Task HandleRowToggled(ChangeEventArgs args)
         {
             // The checkbox value arrives as "True"/"False" text; a null value makes bool.Parse
             // throw.
@@ -477,7 +477,7 @@ public class GridRow<TGridItem> : ComponentBase
 
             // Toggling the checkbox also raises the row click event, so row-click handlers fire
             // for selection changes as well.
-            ParentGrid.OnRowClick.InvokeAsync(Item);
+            await ParentGrid.OnRowClick.InvokeAsync(Item);
         }
 
         protected override void BuildRenderTree(RenderTreeBuilder builder)

@@ -45,9 +45,9 @@ namespace Enable.Design.Grids.Grid
                 builder.OpenElement(0, "tr");
                 builder.AddAttribute(1, "onclick", ToggleGroup);
                 builder.OpenElement(2, "td");
-                // The span covers only the registered columns, not the checkbox or delete columns
-                // when those are shown.
-                builder.AddAttribute(3, "colspan", ParentGrid.RegisteredColumns.Count);
+                // The span covers the registered columns and the checkbox and delete columns when
+                // those are shown.
+                builder.AddAttribute(3, "colspan", ParentGrid.RegisteredColumns.Count + (ParentGrid.SelectableRows ? 1 : 0) + (ParentGrid.OnDelete.HasDelegate ? 1 : 0));
 
                 builder.OpenElement(4, "div");
                 builder.OpenElement(5, "span");
@@ -78,7 +78,7 @@ namespace Enable.Design.Grids.Grid
                 builder.OpenElement(16, "tr");
                 builder.AddAttribute(17, "onclick", ToggleGroup);
                 builder.OpenElement(18, "td");
-                builder.AddAttribute(19, "colspan", ParentGrid.RegisteredColumns.Count);
+                builder.AddAttribute(19, "colspan", ParentGrid.RegisteredColumns.Count + (ParentGrid.SelectableRows ? 1 : 0) + (ParentGrid.OnDelete.HasDelegate ? 1 : 0));
                 builder.OpenElement(20, "span");
                 builder.OpenElement(21, "span");
                 builder.AddContent(22, Group.HasCharacters() ? Group : "Ungrouped");

@@ -139,9 +139,9 @@ public class Listing<TGridItem> : ComponentBase
 
         builder.OpenElement(35, "table");
         builder.AddAttribute(36, "class", TableClass);
-        // The count is the page size plus one for the header row, and zero while no provider
-        // exists.
-        builder.AddAttribute(37, "aria-rowcount", _gridItemsProvider == null ? 0 : _gridItemsProvider.PageSize + 1);
+        // The count is every item plus one for the header row, as the row indexes count across
+        // pages, and zero while no provider exists.
+        builder.AddAttribute(37, "aria-rowcount", _gridItemsProvider == null ? 0 : _gridItemsProvider.TotalItems + 1);
 
         builder.OpenElement(38, "thead");
         builder.OpenElement(39, "tr");
@@ -154,9 +154,8 @@ public class Listing<TGridItem> : ComponentBase
                 builder.OpenElement(42, "input");
                 builder.AddAttribute(43, "type", "checkbox");
                 builder.AddAttribute(44, "aria-label", ClaimsManagement.Languages.Design.Grid.SelectAll);
-                // Only the current page is checked, so the header box shows ticked when every
-                // visible row is selected even if other pages are not.
-                builder.AddAttribute(45, "checked", _gridItemsProvider?.Page.All(x => SelectedItems.Contains(x)));
+                // Ticked only when every item is selected, on every page, as the toggle counts them.
+                builder.AddAttribute(45, "checked", Items.All(x => SelectedItems.Contains(x)));
                 builder.AddAttribute(46, "onchange", EventCallback.Factory.Create<ChangeEventArgs>(this, HandleToggledAllRows));
                 builder.CloseElement();
             }
@@ -196,9 +195,8 @@ public class Listing<TGridItem> : ComponentBase
                         builder.AddComponentParameter(56, "FirstRow", row);
                         builder.AddComponentParameter(57, "Open", GroupOpen(group));
                         builder.AddComponentParameter(58, "OpenChanged", EventCallback.Factory.Create<bool>(this, open => SetGroupOpen(group, open)));
-                        // Keys rely on GetHashCode, so two distinct groups or rows with equal hash
-                        // codes would collide as duplicate keys.
-                        builder.SetKey(group.GetHashCode());
+                        // Keyed by the group itself; a null group sets no key.
+                        builder.SetKey(group);
                         builder.CloseComponent();
                     }
                 }
@@ -211,7 +209,9 @@ public class Listing<TGridItem> : ComponentBase
                 // RowIndex is one-based and counts across pages, for example page 3 with page size
                 // 10 gives 21 to 30.
                 builder.AddComponentParameter(65, "RowIndex", CalculateRowIndex(index + 1));
-                builder.SetKey(row.GetHashCode());
+                // Keyed by the row and how often it came earlier on this page, so an item listed
+                // twice still gets two keys.
+                builder.SetKey((row, _gridItemsProvider.Page.Take(index).Count(x => Equals(x, row))));
                 builder.CloseComponent();
             }
         }

@@ -118,7 +118,7 @@ public class ListingColumn<TGridItem> : ComponentBase
         if (ParentListing.OnRowClick.HasDelegate)
         {
             builder.AddAttribute(2, "onclick",
-                EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.MouseEventArgs>(this, () =>
+                EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.MouseEventArgs>(this, async () =>
                 {
                     // If we are selectable, then add this item to the selected list
                     if (ParentListing.SelectableRows)
@@ -134,17 +134,17 @@ public class ListingColumn<TGridItem> : ComponentBase
                             ParentListing.SelectedItems.Add(rowData);
                         }
                         
-                        ParentListing.SelectedItemsChanged.InvokeAsync(ParentListing.SelectedItems);
+                        await ParentListing.SelectedItemsChanged.InvokeAsync(ParentListing.SelectedItems);
                     }
 
                     // Now process the OnRowClick delegate
-                    return ParentListing.OnRowClick.InvokeAsync(rowData);
+                    await ParentListing.OnRowClick.InvokeAsync(rowData);
                 }));
         }
         else if (ParentListing.SelectableRows)
         {
             builder.AddAttribute(2, "onclick",
-                EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.MouseEventArgs>(this, () =>
+                EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.MouseEventArgs>(this, async () =>
                 {
                     // If we are selectable, then add this item to the selected list
                     if (ParentListing.SelectedItems.Contains(rowData))
@@ -156,8 +156,8 @@ public class ListingColumn<TGridItem> : ComponentBase
                         ParentListing.SelectedItems.Add(rowData);
                     }
 
-                    ParentListing.SelectedItemsChanged.InvokeAsync(ParentListing.SelectedItems);
-                    return ParentListing.OnRowClick.InvokeAsync(rowData);
+                    await ParentListing.SelectedItemsChanged.InvokeAsync(ParentListing.SelectedItems);
+                    await ParentListing.OnRowClick.InvokeAsync(rowData);
                 }));
         }
         

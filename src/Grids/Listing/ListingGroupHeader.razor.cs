@@ -76,8 +76,9 @@ namespace Enable.Design.Grids.Listing
                 __builder.OpenElement(0, "tr");
                 __builder.AddAttribute(1, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, ToggleGroup));
                 __builder.OpenElement(2, "td");
-                // Spans every registered column, so the header stretches across the whole table.
-                __builder.AddAttribute(3, "colspan", ParentGrid.RegisteredColumns.Count);
+                // Spans every registered column and the checkbox and delete columns when shown, so
+                // the header stretches across the whole table.
+                __builder.AddAttribute(3, "colspan", ParentGrid.RegisteredColumns.Count + (ParentGrid.SelectableRows || ParentGrid.SingleSelectRow ? 1 : 0) + (ParentGrid.OnDelete.HasDelegate ? 1 : 0));
                 __builder.OpenElement(4, "div");
                 __builder.OpenElement(5, "span");
                 __builder.OpenElement(6, "span");
@@ -104,7 +105,7 @@ namespace Enable.Design.Grids.Listing
                 __builder.OpenElement(16, "tr");
                 __builder.AddAttribute(17, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, ToggleGroup));
                 __builder.OpenElement(18, "td");
-                __builder.AddAttribute(19, "colspan", ParentGrid.RegisteredColumns.Count);
+                __builder.AddAttribute(19, "colspan", ParentGrid.RegisteredColumns.Count + (ParentGrid.SelectableRows || ParentGrid.SingleSelectRow ? 1 : 0) + (ParentGrid.OnDelete.HasDelegate ? 1 : 0));
                 __builder.OpenElement(20, "span");
                 __builder.OpenElement(21, "span");
                 __builder.AddContent(22, groupLabel);

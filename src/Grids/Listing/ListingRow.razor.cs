@@ -178,7 +178,7 @@ namespace Enable.Design.Grids.Listing
 
         #region [ Methods ]
 
-        private void HandleRowToggled(ChangeEventArgs args)
+        private async Task HandleRowToggled(ChangeEventArgs args)
         {
             // The checkbox sends its checked state as a value; anything that is not "true" or
             // "false" makes Parse throw.
@@ -197,8 +197,8 @@ namespace Enable.Design.Grids.Listing
             {
                 ParentListing.RemoveSelectedItem(Item);
             }
-            // Fires the row-click callback on every toggle, checked or not, without awaiting it.
-            ParentListing.OnRowClick.InvokeAsync(Item);
+            // Fires the row-click callback on every toggle, checked or not.
+            await ParentListing.OnRowClick.InvokeAsync(Item);
         }
 
         #endregion [ Methods ]
