@@ -193,25 +193,26 @@ public class AutoFillSearch : ComponentBase, IAsyncDisposable
             // DefaultItem is sent only on first render; changing it later has no effect on the
             // picker.
             await (await GetModule()).InvokeVoidAsync("initAutoFillSearch", _autofillPicker, _self, DefaultItem);
+            // Items and SelectedItems given before the element existed are sent now.
+            await OnParametersSetAsync();
         }
     }
 
     /// <inheritdoc />
     protected override async Task OnParametersSetAsync()
     {
-        // If the dropdown items are different from the ones provided.
-        if (!Items.SequenceEqual(_items))
+        // If the dropdown items are different from the ones provided. Before the first render has
+        // imported the module there is no element to send them to, so nothing is sent or stored.
+        if (_module is not null && !Items.SequenceEqual(_items))
         {
             // Stores the same array reference, so mutating the caller's array in place after this
             // point would not be detected as a change on the next comparison.
             _items = Items;
-            // This can run before the first render, when _autofillPicker is still unset, so the
-            // script receives no element on that first call.
             await (await GetModule()).InvokeVoidAsync("updateDropdownItems", _autofillPicker, Items);
         }
 
         // If the selected items are different from the ones provided.
-        if (!SelectedItems.SequenceEqual(_selectedItems))
+        if (_module is not null && !SelectedItems.SequenceEqual(_selectedItems))
         {
             // SequenceEqual compares DropdownItem records by value, so a new array holding equal
             // items does not trigger an update.
@@ -256,8 +257,7 @@ public class AutoFillSearch : ComponentBase, IAsyncDisposable
     /// </returns>
     private async Task<IJSObjectReference> GetModule()
     {
-        // Lazily imported on first use, which may be OnParametersSetAsync before the first render;
-        // later calls reuse the cached module.
+        // Lazily imported on first use, at the first render; later calls reuse the cached module.
         _module ??= await JsRuntime.InvokeAsync<IJSObjectReference>("import", "./_content/Enable.Design/Forms/AutoFillSearch.razor.js");
         return _module;
     }
@@ -265,7 +265,7 @@ public class AutoFillSearch : ComponentBase, IAsyncDisposable
     /// <inheritdoc />
     public async ValueTask DisposeAsync()
     {
-        // _self is not disposed here, unlike InfoMessage.
+        _self?.Dispose();
         if (_module is not null)
         {
             await _module.DisposeAsync();

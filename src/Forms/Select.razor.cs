@@ -50,7 +50,8 @@ public class Select<TKey> : InputBase<TKey>
         // DisabledHelpText replaces HelpText only while the select is disabled and the text is
         // set.
         __builder.AddAttribute(16, "title", Disable && DisabledHelpText != null ? DisabledHelpText : HelpText);
-        __builder.AddAttribute(17, "value", SelectedOption);
+        // Without a SelectedOption the bound value is shown.
+        __builder.AddAttribute(17, "value", EqualityComparer<TKey>.Default.Equals(SelectedOption, default!) ? CurrentValueAsString : SelectedOption?.ToString());
         __builder.AddAttribute(18, "onchange", EventCallback.Factory.Create<ChangeEventArgs>(this, SelectOptionChange));
         __builder.AddAttribute(19, "disabled", Disable);
         // The placeholder option has an empty value, so choosing it yields a blank string that

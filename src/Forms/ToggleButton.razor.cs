@@ -116,13 +116,11 @@ public class ToggleButton: ComponentBase, IAsyncDisposable
     protected override async Task OnParametersSetAsync()
     {
         // Compares records by value, element by element and in order, so a new array with equal Id
-        // and Label pairs does not trigger a resend. This runs before the first render, when
-        // _toggleWrapper may still be null.
-        if (!States.SequenceEqual(_states))
+        // and Label pairs does not trigger a resend. Before the first render has imported the
+        // module there is no element yet, and initToggle carries the States instead.
+        if (_module is not null && !States.SequenceEqual(_states))
         {
             _states = States;
-            // Goes through GetModule because this can run before OnAfterRenderAsync has set
-            // _module.
             await (await GetModule()).InvokeVoidAsync("onStatesChanged", _toggleWrapper, _self, States);
         }
     }
