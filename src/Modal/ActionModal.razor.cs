@@ -112,13 +112,13 @@ namespace Enable.Design.Modal
             StateHasChanged();
         }
 
-        private void ActionButtonPressed()
+        private async Task ActionButtonPressed()
         {
             // Repeats the disabled check, so a click that still arrives does nothing.
             if (ActionDisabled) { return; }
 
              _isActioning = true;
-            OnAction.InvokeAsync();
+            await OnAction.InvokeAsync();
             _isActioning = false;
             SetEnabledToFalse();
             StateHasChanged();

@@ -9,7 +9,7 @@ namespace Enable.Design.Modal
     /// Wraps an eds-modal element. A JS module reports opening and closing back through the
     /// invokable methods.
     /// </summary>
-    public class Modal : ComponentBase
+    public class Modal : ComponentBase, IAsyncDisposable
     {
         private IJSObjectReference? _module;
         private ElementReference? _modal;
@@ -105,6 +105,15 @@ namespace Enable.Design.Modal
         {
             await ModalClosed.InvokeAsync();
             await OpenChanged.InvokeAsync(false);
+        }
+
+        public async ValueTask DisposeAsync()
+        {
+            _self?.Dispose();
+            if (_module != null)
+            {
+                await _module.DisposeAsync();
+            }
         }
 
         private async Task<IJSObjectReference> GetModule()

@@ -105,15 +105,15 @@ namespace Enable.Design.Modal
             StateHasChanged();
         }
 
-        private void SavePressed()
+        private async Task SavePressed()
         {
             _isSaving = true;
 
-            if (OnSave.HasDelegate) { OnSave.InvokeAsync(); }
+            if (OnSave.HasDelegate) { await OnSave.InvokeAsync(); }
 
             _isSaving = false;
             Enabled = false;
-            if (EnabledChanged.HasDelegate) { EnabledChanged.InvokeAsync(Enabled); }
+            if (EnabledChanged.HasDelegate) { await EnabledChanged.InvokeAsync(Enabled); }
             StateHasChanged();
         }
 
