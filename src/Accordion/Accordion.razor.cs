@@ -10,7 +10,7 @@ namespace Enable.Design.Accordion;
 /// Wraps the eds-accordion custom element; keyboard navigation between sections is delegated to its
 /// script module.
 /// </summary>
-public class Accordion : ComponentBase
+public class Accordion : ComponentBase, IAsyncDisposable
 {
     public enum AccordionHeadingSize
     {
@@ -73,13 +73,20 @@ public class Accordion : ComponentBase
         }
     }
 
-    private void HandleModalAccordionNavigation(KeyboardEventArgs args)
+    private async Task HandleModalAccordionNavigation(KeyboardEventArgs args)
     {
-        if (args.Key is "ArrowDown" or "ArrowUp")
+        // A key that arrives before the import completes is ignored.
+        if (args.Key is "ArrowDown" or "ArrowUp" && _module is not null)
         {
-            // Not awaited, so script errors are not observed here; if a key arrives before the
-            // import completes, _module is null and this throws.
-            _module.InvokeVoidAsync("handleAccordionNavigation", args.Key);
+            await _module.InvokeVoidAsync("handleAccordionNavigation", args.Key);
+        }
+    }
+
+    public async ValueTask DisposeAsync()
+    {
+        if (_module is not null)
+        {
+            await _module.DisposeAsync();
         }
     }
 }

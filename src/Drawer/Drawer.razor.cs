@@ -10,7 +10,7 @@ namespace Enable.Design.Drawer;
 /// Wraps the eds-drawer custom element; opening and closing are done by its script module, imported
 /// after the first render.
 /// </summary>
-public class Drawer : ComponentBase
+public class Drawer : ComponentBase, IAsyncDisposable
 {
     [Parameter] public bool FullScreen { get; set; }
     [Parameter] public bool UseControlRegion { get; set; } = true;
@@ -43,7 +43,7 @@ public class Drawer : ComponentBase
 
     protected override void OnInitialized()
     {
-        // Created but never passed to script and never disposed here.
+        // Created but never passed to script; released in DisposeAsync.
         _self = DotNetObjectReference.Create(this);
     }
 
@@ -79,6 +79,15 @@ public class Drawer : ComponentBase
         if (_module != null)
         {
             await _module.InvokeVoidAsync("toggle", _drawer);
+        }
+    }
+
+    public async ValueTask DisposeAsync()
+    {
+        _self?.Dispose();
+        if (_module != null)
+        {
+            await _module.DisposeAsync();
         }
     }
 }

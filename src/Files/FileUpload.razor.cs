@@ -86,10 +86,11 @@ public partial class FileUpload : ComponentBase, IAsyncDisposable
     }
 
     /// <summary>
-    /// Only the module is released here; _self is left as it is.
+    /// Releases the object reference and the module.
     /// </summary>
     public async ValueTask DisposeAsync()
     {
+        _self?.Dispose();
         if (_module != null)
         {
             await _module.DisposeAsync();

@@ -7,7 +7,7 @@ using Microsoft.AspNetCore.Components.Rendering;
 
 namespace Enable.Design.Filters;
 
-public partial class DateRangeFilter : ComponentBase
+public partial class DateRangeFilter : ComponentBase, IAsyncDisposable
 {
     /// <summary>
     /// Cached after the first import so the script is loaded once per component instance.
@@ -172,4 +172,12 @@ public partial class DateRangeFilter : ComponentBase
 
         return _module;
     }    
+
+    /// <inheritdoc />
+    public async ValueTask DisposeAsync()
+    {
+        _self?.Dispose();
+        if (_module is not null)
+            await _module.DisposeAsync();
+    }
 }

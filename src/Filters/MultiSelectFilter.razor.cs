@@ -12,7 +12,7 @@ namespace Enable.Design.Filters;
 /// Dropdown that lets the user pick several options. It keeps the selection in .NET and reports it
 /// when the dropdown closes or is cleared.
 /// </summary>
-public class MultiSelectFilter : ComponentBase
+public class MultiSelectFilter : ComponentBase, IAsyncDisposable
 {
     private IJSObjectReference _module = null!;
     private ElementReference? _multiSelectFilter;
@@ -217,6 +217,14 @@ public class MultiSelectFilter : ComponentBase
     {
         _module ??= await JsRuntime.InvokeAsync<IJSObjectReference>("import", "./_content/Enable.Design/Filters/MultiSelectFilter.razor.js");
         return _module;
+    }
+
+    /// <inheritdoc />
+    public async ValueTask DisposeAsync()
+    {
+        _self?.Dispose();
+        if (_module is not null)
+            await _module.DisposeAsync();
     }
 
     /// <summary>

@@ -29,6 +29,8 @@ public class SearchBar: ComponentBase
     [Parameter]
     public EventCallback<string> SearchStringChanged { get; set; }
 
+    private readonly string _id = Guid.NewGuid().ToString();
+
     /// <summary>
     /// Should the searchBar be full width?
     /// </summary>
@@ -44,9 +46,8 @@ public class SearchBar: ComponentBase
 
         builder.OpenElement(2, "label");
         builder.AddAttribute(3, "class", "sr-only");
-        // The "for" and "id" attributes are fixed strings, so two search bars on one page share
-        // the id "name".
-        builder.AddAttribute(4, "for", "name");
+        // Each search bar has its own id, so its label names its own input.
+        builder.AddAttribute(4, "for", _id);
         builder.AddContent(5, Label);
         builder.CloseElement();
         builder.AddMarkupContent(6, "\n    ");
@@ -58,7 +59,7 @@ public class SearchBar: ComponentBase
         // oninput reports each keystroke as it happens, while the onchange binder below updates
         // SearchString only when the field commits its value.
         builder.AddAttribute(11, "oninput", EventCallback.Factory.Create<ChangeEventArgs>(this, HandleInputChange));
-        builder.AddAttribute(12, "id", "name");
+        builder.AddAttribute(12, "id", _id);
         builder.AddAttribute(13, "value", BindConverter.FormatValue(SearchString, (CultureInfo?)null));
         builder.AddAttribute(14, "onchange", EventCallback.Factory.CreateBinder(this, value => SearchString = value, SearchString, (CultureInfo?)null));
         // Tells the renderer that "value" is updated by the binder, so user input is not
@@ -77,18 +78,16 @@ public class SearchBar: ComponentBase
         builder.CloseElement();
     }
 
-    private void HandleInputChange(ChangeEventArgs e)
+    private async Task HandleInputChange(ChangeEventArgs e)
     {
         SearchString = e.Value?.ToString();
-        // The returned task is not awaited, so this method returns before the parent's handler
-        // finishes.
-        SearchStringChanged.InvokeAsync(SearchString);
+        await SearchStringChanged.InvokeAsync(SearchString);
     }
 
-    private void Reset()
+    private async Task Reset()
     {
         // Resets to an empty string rather than null, so the parent gets "" after a clear.
         SearchString = "";
-        SearchStringChanged.InvokeAsync(SearchString);
+        await SearchStringChanged.InvokeAsync(SearchString);
     }
 }

@@ -5,7 +5,7 @@ using Microsoft.JSInterop;
 
 namespace Enable.Design.Filters;
 
-public partial class SingleSelectFilter : ComponentBase
+public partial class SingleSelectFilter : ComponentBase, IAsyncDisposable
 {
     /// <summary>
     /// Null means no option is selected; HandleOptionClick sets it back to null when the same
@@ -152,6 +152,14 @@ public partial class SingleSelectFilter : ComponentBase
     {
         return _module ??= await JsRuntime.InvokeAsync<IJSObjectReference>("import",
             $"./_content/Enable.Design/Filters/SingleSelectFilter.razor.js");
+    }
+
+    /// <inheritdoc />
+    public async ValueTask DisposeAsync()
+    {
+        _self?.Dispose();
+        if (_module is not null)
+            await _module.DisposeAsync();
     }
 
     /// <summary>

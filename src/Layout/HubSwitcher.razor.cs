@@ -8,7 +8,7 @@ namespace Enable.Design.Layout
     /// <summary>
     /// An empty host element that the JS module fills with the hub switcher.
     /// </summary>
-    public class HubSwitcher : ComponentBase
+    public class HubSwitcher : ComponentBase, IAsyncDisposable
     {
         private IJSObjectReference? _module;
 
@@ -42,6 +42,14 @@ namespace Enable.Design.Layout
             }
 
             return _module;
+        }
+
+        public async ValueTask DisposeAsync()
+        {
+            if (_module != null)
+            {
+                await _module.DisposeAsync();
+            }
         }
 
         [Inject]

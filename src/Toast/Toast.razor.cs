@@ -22,7 +22,7 @@ namespace Enable.Design.Toast
             __builder.OpenElement(0, "eds-toast");
             // The status goes in lower-cased, so Warning becomes "warning". The headline keeps the
             // enum's own casing.
-            __builder.AddAttribute(1, "status", Status.ToString().ToLower());
+            __builder.AddAttribute(1, "status", Status.ToString().ToLowerInvariant());
             __builder.AddAttribute(2, "display", "block");
             __builder.AddAttribute(3, "message", Message);
             __builder.AddAttribute(4, "displaytimer", "0");
@@ -72,6 +72,7 @@ namespace Enable.Design.Toast
 
         public async ValueTask DisposeAsync()
         {
+            _self?.Dispose();
             if (_module != null)
             {
                 await _module.DisposeAsync();

@@ -52,8 +52,8 @@ public class WorkflowProgressBar : ComponentBase
             // ones sit 2rem right.
             builder.AddAttribute(19, "style",
                 "left: " + (_openDetailsToTheLeft
-                    ? $"calc({_detailsPosition}% - 19rem)"
-                    : $"calc({_detailsPosition}% + 2rem)"));
+                    ? FormattableString.Invariant($"calc({_detailsPosition}% - 19rem)")
+                    : FormattableString.Invariant($"calc({_detailsPosition}% + 2rem)")));
             builder.OpenComponent<WorkflowStepDetails>(21);
             builder.AddComponentParameter(22, nameof(WorkflowStepDetails.StepUsers), _stepUsers);
             builder.CloseComponent();
