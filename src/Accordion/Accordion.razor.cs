@@ -36,7 +36,7 @@ public class Accordion : ComponentBase, IAsyncDisposable
         builder.AddAttribute(3, "open", Open ? "true" : "false");
         builder.AddAttribute(4, "disabled", Disabled ? "true" : "false");
         builder.AddAttribute(5, "onkeydown",
-            EventCallback.Factory.Create<KeyboardEventArgs>(this, HandleModalAccordionNavigation));
+            EventCallback.Factory.Create<KeyboardEventArgs>(this, HandleAccordionNavigation));
         builder.OpenElement(6, "div");
         builder.AddAttribute(7, "slot", "header");
         builder.AddContent(8, HeaderContent);
@@ -73,7 +73,7 @@ public class Accordion : ComponentBase, IAsyncDisposable
         }
     }
 
-    private async Task HandleModalAccordionNavigation(KeyboardEventArgs args)
+    private async Task HandleAccordionNavigation(KeyboardEventArgs args)
     {
         // A key that arrives before the import completes is ignored.
         if (args.Key is "ArrowDown" or "ArrowUp" && _module is not null)

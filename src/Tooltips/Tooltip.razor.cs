@@ -16,18 +16,18 @@ public class Tooltip : ComponentBase
     /// <summary>
     /// Every value other than Top maps to bottom, including the enum default if Top is not first.
     /// </summary>
-    private string Positiony => this.YPosition is YPosition.Top ? "top" : "bottom";
+    private string PositionY => this.YPosition is YPosition.Top ? "top" : "bottom";
     /// <summary>
     /// Every value other than Left maps to right.
     /// </summary>
-    private string Positionx => this.XPosition is XPosition.Left ? "left" : "right";
+    private string PositionX => this.XPosition is XPosition.Left ? "left" : "right";
 
     protected override void BuildRenderTree(RenderTreeBuilder builder)
     {
         builder.OpenElement(0, "eds-help-text");
         builder.AddAttribute(1, "text", HelpText);
-        builder.AddAttribute(2, "positiony", Positiony);
-        builder.AddAttribute(3, "positionx", Positionx);
+        builder.AddAttribute(2, "positiony", PositionY);
+        builder.AddAttribute(3, "positionx", PositionX);
         builder.CloseElement();
     }
 }

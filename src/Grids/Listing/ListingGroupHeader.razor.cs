@@ -26,7 +26,7 @@ namespace Enable.Design.Grids.Listing
         /// outside one.
         /// </summary>
         [CascadingParameter]
-        private Listing<TGridItem> ParentGrid { get; set; } = default!;
+        private Listing<TGridItem> ParentListing { get; set; } = default!;
 
         #endregion [ Cascade ]
 
@@ -71,14 +71,14 @@ namespace Enable.Design.Grids.Listing
             // Only counts above one get the plural, so zero shows as "0 item".
             var itemLabel = GroupCount > 1 ? "items" : "item";
 
-            if (ParentGrid.GroupTemplate is not null)
+            if (ParentListing.GroupTemplate is not null)
             {
                 __builder.OpenElement(0, "tr");
                 __builder.AddAttribute(1, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, ToggleGroup));
                 __builder.OpenElement(2, "td");
                 // Spans every registered column and the checkbox and delete columns when shown, so
                 // the header stretches across the whole table.
-                __builder.AddAttribute(3, "colspan", ParentGrid.RegisteredColumns.Count + (ParentGrid.SelectableRows || ParentGrid.SingleSelectRow ? 1 : 0) + (ParentGrid.OnDelete.HasDelegate ? 1 : 0));
+                __builder.AddAttribute(3, "colspan", ParentListing.RegisteredColumns.Count + (ParentListing.SelectableRows || ParentListing.SingleSelectRow ? 1 : 0) + (ParentListing.OnDelete.HasDelegate ? 1 : 0));
                 __builder.OpenElement(4, "div");
                 __builder.OpenElement(5, "span");
                 __builder.OpenElement(6, "span");
@@ -95,7 +95,7 @@ namespace Enable.Design.Grids.Listing
                 __builder.AddMarkupContent(14, "\n                ");
                 // Rendered inside the same cell, after the name and count, for the group's first
                 // row.
-                __builder.AddContent(15, ParentGrid.GroupTemplate(FirstRow));
+                __builder.AddContent(15, ParentListing.GroupTemplate(FirstRow));
                 __builder.CloseElement();
                 __builder.CloseElement();
                 __builder.CloseElement();
@@ -105,7 +105,7 @@ namespace Enable.Design.Grids.Listing
                 __builder.OpenElement(16, "tr");
                 __builder.AddAttribute(17, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, ToggleGroup));
                 __builder.OpenElement(18, "td");
-                __builder.AddAttribute(19, "colspan", ParentGrid.RegisteredColumns.Count + (ParentGrid.SelectableRows || ParentGrid.SingleSelectRow ? 1 : 0) + (ParentGrid.OnDelete.HasDelegate ? 1 : 0));
+                __builder.AddAttribute(19, "colspan", ParentListing.RegisteredColumns.Count + (ParentListing.SelectableRows || ParentListing.SingleSelectRow ? 1 : 0) + (ParentListing.OnDelete.HasDelegate ? 1 : 0));
                 __builder.OpenElement(20, "span");
                 __builder.OpenElement(21, "span");
                 __builder.AddContent(22, groupLabel);
