@@ -80,7 +80,7 @@ public partial class FileUpload : ComponentBase, IAsyncDisposable
     private async Task<IJSObjectReference> GetModule()
     {
         _module ??= await JsRuntime.InvokeAsync<IJSObjectReference>("import",
-            $"./_content/Enable.Design/Files/FileUpload.razor.js");
+            "./_content/Enable.Design/Files/FileUpload.razor.js");
 
         return _module;
     }

@@ -168,7 +168,7 @@ public partial class DateRangeFilter : ComponentBase, IAsyncDisposable
     private async Task<IJSObjectReference> GetModule()
     {
         _module ??= await JsRuntime.InvokeAsync<IJSObjectReference>("import",
-            $"./_content/Enable.Design/Filters/DateRangeFilter.razor.js");
+            "./_content/Enable.Design/Filters/DateRangeFilter.razor.js");
 
         return _module;
     }    

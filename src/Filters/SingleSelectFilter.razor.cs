@@ -151,7 +151,7 @@ public partial class SingleSelectFilter : ComponentBase, IAsyncDisposable
     private async Task<IJSObjectReference> GetModule()
     {
         return _module ??= await JsRuntime.InvokeAsync<IJSObjectReference>("import",
-            $"./_content/Enable.Design/Filters/SingleSelectFilter.razor.js");
+            "./_content/Enable.Design/Filters/SingleSelectFilter.razor.js");
     }
 
     /// <inheritdoc />

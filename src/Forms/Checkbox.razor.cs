@@ -110,6 +110,6 @@ public class Checkbox : InputBase<bool>
         // Throws because string binding is unused; SetCurrentValue sets CurrentValue directly, so
         // this path is never taken by the component itself.
         throw new NotSupportedException(
-            $"This component does not parse string inputs. Bind to the 'CurrentValue' property, not 'CurrentValueAsString'.");
+            "This component does not parse string inputs. Bind to the 'CurrentValue' property, not 'CurrentValueAsString'.");
     }
 }

@@ -125,7 +125,7 @@ public class Column<TGridItem> : ComponentBase
     {
         get
         {
-            return _headerTemplate ??= (RenderFragment)(__builder =>
+            return _headerTemplate ??= __builder =>
             {
                 // A null or empty Title falls back to the member name from Field, e.g. x =>
                 // x.ClaimNumber gives "ClaimNumber".
@@ -167,7 +167,7 @@ public class Column<TGridItem> : ComponentBase
                     }
                     __builder.CloseElement();
                 }
-            });
+            };
         }
     }
 
@@ -193,7 +193,7 @@ public class Column<TGridItem> : ComponentBase
     {
         get
         {
-            return _cellTemplate ??= (RenderFragment<TGridItem>)(rowData =>
+            return _cellTemplate ??= rowData =>
             {
                 return __builder =>
                 {
@@ -258,7 +258,7 @@ public class Column<TGridItem> : ComponentBase
 
                     __builder.CloseElement();
                 };
-            });
+            };
         }
     }
 
