@@ -64,7 +64,7 @@ public class ProfileMenu : ComponentBase, IAsyncDisposable
 
     protected override void OnInitialized()
     {
-        // Set to a new GUID per instance but never read by the shown code.
+        // Set to a new GUID per instance but never read.
         _name = Guid.NewGuid().ToString();
         // Created once per instance so JavaScript can call OnTenantClicked and
         // OnSearchTermChanged; released in DisposeAsync.
