@@ -22,9 +22,7 @@ public partial class FileUpload : ComponentBase, IAsyncDisposable
     protected override void BuildRenderTree(RenderTreeBuilder __builder)
     {
         __builder.OpenElement(0, "eds-file-upload");
-        __builder.AddAttribute(1, "id", 
-            Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck(
-                Id));
+        __builder.AddAttribute(1, "id", Id);
         // Passed to the script as text; the unit it is read in is set by the script, not here.
         __builder.AddAttribute(2, "max-file-size", MaxFileSize.ToString());
         __builder.AddAttribute(3, "allow-multiple", AllowMultiple ? "true" : "false");

@@ -23,12 +23,8 @@ public partial class DateRangeFilter : ComponentBase, IAsyncDisposable
     protected override void BuildRenderTree(RenderTreeBuilder __builder)
     {
         __builder.OpenElement(0, "eds-filter");
-        __builder.AddAttribute(1, "label", 
-            Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck(
-                Label));
-        __builder.AddAttribute(2, "value", 
-            Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck(
-                ValueString));
+        __builder.AddAttribute(1, "label", Label);
+        __builder.AddAttribute(2, "value", ValueString);
         // Always rendered, because the clear entry is the only way this filter offers to empty
         // both dates.
         __builder.AddAttribute(3, "include-secondary-list", "true");

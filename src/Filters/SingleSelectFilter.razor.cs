@@ -19,18 +19,10 @@ public partial class SingleSelectFilter : ComponentBase, IAsyncDisposable
     protected override void BuildRenderTree(RenderTreeBuilder __builder)
     {
         __builder.OpenElement(0, "eds-filter");
-        __builder.AddAttribute(1, "label", 
-            Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck(
-                Label));
-        __builder.AddAttribute(2, "value", 
-            Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck(
-                ValueString));
-        __builder.AddAttribute(3, "include-search", 
-            Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers
-                .TypeCheck(IncludeSearch));
-        __builder.AddAttribute(4, "include-secondary-list", 
-            Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers
-                .TypeCheck(IncludeClearPanel));
+        __builder.AddAttribute(1, "label", Label);
+        __builder.AddAttribute(2, "value", ValueString);
+        __builder.AddAttribute(3, "include-search", IncludeSearch);
+        __builder.AddAttribute(4, "include-secondary-list", IncludeClearPanel);
         __builder.AddElementReferenceCapture(5, __val 
             => _singleSelectFilter = __val);
         

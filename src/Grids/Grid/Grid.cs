@@ -220,7 +220,7 @@ public class Grid<TGridItem> : ComponentBase
                 // page gets one header per run.
                 if (GroupBy != null)
                 {
-                    var group = GroupBy(_gridItemsProvider.Page[index]);
+                    var group = GroupBy(item);
                     if (index == 0 || group != GroupBy(_gridItemsProvider.Page[index - 1]))
                     {
                         builder.OpenComponent<GroupHeader<TGridItem>>(38);
