@@ -17,6 +17,7 @@ public class Grid<TGridItem> : ComponentBase
 {
     private GridItemsProvider<TGridItem> _gridItemsProvider = null!;
     private int TotalItems => _gridItemsProvider?.TotalItems ?? 0;
+    private bool AllItemsSelected => Items.All(x => SelectedItems.Contains(x));
     private HashSet<string> _hiddenGroups = new HashSet<string>();
 
     /// <summary>
@@ -182,9 +183,9 @@ public class Grid<TGridItem> : ComponentBase
             builder.OpenElement(27, "input");
             builder.AddAttribute(28, "type", "checkbox");
             builder.AddAttribute(29, "aria-label", ClaimsManagement.Languages.Design.Grid.SelectAll);
-            // Checked only when every item is selected, as the toggle below counts them; no items
+            // Checked only when every item is selected, the same test the toggle below makes; no items
             // count as all selected, so the box shows checked.
-            builder.AddAttribute(30, "checked", Items.All(x => SelectedItems.Contains(x)));
+            builder.AddAttribute(30, "checked", AllItemsSelected);
             builder.AddAttribute(31, "onchange", EventCallback.Factory.Create<ChangeEventArgs>(this, HandleToggledAllRows));
             builder.CloseElement(); // close input
             builder.CloseElement(); // close td
@@ -317,7 +318,7 @@ public class Grid<TGridItem> : ComponentBase
         // them all, otherwise it adds the missing ones. Union keeps the order of existing
         // selections and skips duplicates.
         SelectedItems =
-            Items.All(i => SelectedItems.Contains(i))
+            AllItemsSelected
                 ? SelectedItems.Except(Items).ToList()
                 : SelectedItems.Union(Items).ToList();
 

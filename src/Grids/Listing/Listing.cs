@@ -56,6 +56,7 @@ public class Listing<TGridItem> : ComponentBase
     internal ListingColumn<TGridItem> CurrentlySortedColumn;
     
     private int TotalItems => _gridItemsProvider?.TotalItems ?? 0;
+    private bool AllItemsSelected => Items.All(x => SelectedItems.Contains(x));
 
     protected override void BuildRenderTree(RenderTreeBuilder builder)
     {
@@ -154,8 +155,8 @@ public class Listing<TGridItem> : ComponentBase
                 builder.OpenElement(42, "input");
                 builder.AddAttribute(43, "type", "checkbox");
                 builder.AddAttribute(44, "aria-label", ClaimsManagement.Languages.Design.Grid.SelectAll);
-                // Ticked only when every item is selected, on every page, as the toggle counts them.
-                builder.AddAttribute(45, "checked", Items.All(x => SelectedItems.Contains(x)));
+                // Ticked only when every item is selected, on every page, the same test the toggle makes.
+                builder.AddAttribute(45, "checked", AllItemsSelected);
                 builder.AddAttribute(46, "onchange", EventCallback.Factory.Create<ChangeEventArgs>(this, HandleToggledAllRows));
                 builder.CloseElement();
             }
@@ -275,7 +276,7 @@ public class Listing<TGridItem> : ComponentBase
             // This toggles against the full Items collection, not just the page: if every item is
             // already selected they are all removed, otherwise the missing ones are added while
             // other selections are kept.
-            SelectedItems = Items.All(i => SelectedItems.Contains(i)) 
+            SelectedItems = AllItemsSelected
                 ? SelectedItems.Except(Items).ToList()
                 : SelectedItems.Union(Items).ToList();
             if (SelectedItemsChanged.HasDelegate)
@@ -317,7 +318,7 @@ public class Listing<TGridItem> : ComponentBase
     {
         if (!SingleSelectRow)
         {
-            SelectedItems = Items.All(i => SelectedItems.Contains(i)) 
+            SelectedItems = AllItemsSelected
                 ? SelectedItems.Except(Items).ToList() 
                 : SelectedItems.Union(Items).ToList();
             if (SelectedItemsChanged.HasDelegate)
